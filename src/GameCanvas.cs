@@ -220,8 +220,7 @@ namespace Physics {
                     graphics.ApplyChanges();
 
                     // Now move the window
-                    System.Windows.Forms.Form form = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(window.Handle);
-                    form.Location = new System.Drawing.Point(bounds.X, bounds.Y);
+                    window.Position = new Point(bounds.X, bounds.Y);
                 }
             }
         }
@@ -245,8 +244,7 @@ namespace Physics {
 
                 // Now move window accordingly
                 if (window != null) {
-                    System.Windows.Forms.Form form = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(window.Handle);
-                    form.Location = new System.Drawing.Point(bounds.X, bounds.Y);
+                    window.Position = new Point(bounds.X, bounds.Y);
                 }
             }
         }
@@ -268,8 +266,7 @@ namespace Physics {
 
                 // Now move window accordingly
                 if (window != null) {
-                    System.Windows.Forms.Form form = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(window.Handle);
-                    form.Location = new System.Drawing.Point(bounds.X, bounds.Y);
+                    window.Position = new Point(bounds.X, bounds.Y);
                 }
             }
         }

@@ -27,13 +27,13 @@ namespace Physics.Objects {
 		/** getter for radius */
 		public float Radius {
 			// Assigning a radius marks the shape dirty so CreateShape rebuilds the fixture, and
-			// rescales each axis by radius over c.Width and c.Height.
+			// rescales each axis by radius over texture.Width and texture.Height.
 			get { return radius; }
 			set {
 				isDirty = true;
 				radius = value;
-				scale.X = radius/c.Width;
-				scale.Y = radius/c.Height;
+				scale.X = radius/texture.Width;
+				scale.Y = radius/texture.Height;
 			}
 		}
 
@@ -114,7 +114,7 @@ namespace Physics.Objects {
 
 		/** draws this object */
 		public override void Draw(GameCanvas canvas) {
-			canvas.DrawSprite(c, Color.White, Position, scale, Rotation, age);
+			canvas.DrawSprite(texture, Color.White, Position, scale, Rotation, age);
 		}
 	}
 }

@@ -331,9 +331,9 @@ namespace Physics.Platform {
 			// Draw scale above is Cap plus 20 clamped to 40..100, over 100: full at 80 or more
 			// air, never below 40% of the default.
 			if (!isPopped) {
-				canvas.DrawSprite(c, Color.White, Position, scale * 1.01f, Rotation, 0);
+				canvas.DrawSprite(texture, Color.White, Position, scale * 1.01f, Rotation, 0);
 			} else {
-				canvas.DrawSprite(c, Color.White, Position, scale, Rotation, frame, NUM_POP_FRAMES);
+				canvas.DrawSprite(texture, Color.White, Position, scale, Rotation, frame, NUM_POP_FRAMES);
 			}
 		}
 	}

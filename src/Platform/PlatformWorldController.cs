@@ -3,9 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Physics.Objects;
-using Physics.Controllers;
-using Physics.GUI;
-using Physics.Framework;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -551,10 +548,11 @@ namespace Physics.Platform {
             sensorFixtures = new HashSet<Fixture>();
 
             CurrentLevel = level;
-            // Level files are every file under Content\Levels, including subfolders. CurrentLevel
-            // indexes this array, so level order follows the order GetFiles returns.
-            DirectoryInfo d = new DirectoryInfo("Content\\Levels");
+            // Level files are every file under Content/Levels, including subfolders. CurrentLevel
+            // indexes this array, so it is sorted by file name: Level00, Level01 and on.
+            DirectoryInfo d = new DirectoryInfo("Content/Levels");
             this.Levels = d.GetFiles("*", SearchOption.AllDirectories);
+            Array.Sort(this.Levels, (a, b) => string.CompareOrdinal(a.Name, b.Name));
             // LastLevel is the highest valid index. With 16 files it is 15, which matches the
             // highest music case above.
             LastLevel = Levels.Length - 1;
@@ -660,7 +658,7 @@ namespace Physics.Platform {
                     o = new DecorationObject(shrubTexture, d.position, 1.5f, 1, d.dtype);
                     stacked = true;
                        
-                } else if (d.dtype == DecType.Tree1) {
+                } else if (d.dtype == DecType.Tree) {
                     o = new DecorationObject(treeTexture, d.position, 4, 4, d.dtype);
                     stacked = true;
                 } else if (d.dtype == DecType.Shroom1) { 
