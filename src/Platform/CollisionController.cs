@@ -596,8 +596,8 @@ namespace Physics.Platform
                             b.Upwards = 0.25f;
                             b.Density = 0.005f;
                             // Disables the body that held the balloon in place before pickup, so
-                            // it no longer pins it.
-                            b.Holder.BodyB.Enabled = false;
+                            // it no longer pins it. A balloon that started near the avatar has none.
+                            b.Holder?.BodyB.Enabled = false;
 							world.BForceController.BalloonQueue.Add(b);
                         }
 
@@ -667,7 +667,7 @@ namespace Physics.Platform
                             }
                             b.Upwards = 0.25f;
                             b.Density = 0.005f;
-                            b.Holder.BodyB.Enabled = false;
+                            b.Holder?.BodyB.Enabled = false;
 							world.BForceController.BalloonQueue.Add(b);
                         }
                     }
