@@ -81,9 +81,10 @@ namespace Physics.Tests {
 			return new PlatformWorldController(canvas, level, null);
 		}
 
-		/// <summary>Runs the world's own Update for a number of frames.</summary>
+		/// <summary>Runs the world's own Update for a number of frames, as the game loop does.</summary>
 		public static void Frames(PlatformWorldController world, int frames) {
 			for (int i = 0; i < frames; i++) {
+				Microsoft.Xna.Framework.FrameworkDispatcher.Update();
 				world.Update(Dt);
 			}
 		}
@@ -91,7 +92,7 @@ namespace Physics.Tests {
 		/// <summary>Runs frames that are also drawn, as the Play state draws the world.</summary>
 		public static void DrawnFrames(PlatformWorldController world, int frames) {
 			for (int i = 0; i < frames; i++) {
-				world.Update(Dt);
+				Frames(world, 1);
 				world.Draw(canvas);
 			}
 		}
