@@ -25,7 +25,6 @@ namespace FarseerPhysics.Dynamics {
 			Body = body;
 			Shape = shape;
 			UserData = userData;
-			Friction = 0.2f;
 		}
 	}
 

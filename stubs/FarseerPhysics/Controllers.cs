@@ -5,12 +5,9 @@ namespace FarseerPhysics.Controllers {
 		AbstractForceController
 	}
 
+	/// <summary>The game's controllers name their kind; the world runs every kind alike.</summary>
 	public abstract class Controller {
-		public readonly ControllerType Type;
-
-		protected Controller(ControllerType type) {
-			Type = type;
-		}
+		protected Controller(ControllerType type) { }
 
 		/// <summary>Called once per world step, before contacts are found and bodies move.</summary>
 		public abstract void Update(float dt);

@@ -44,6 +44,15 @@ namespace FarseerPhysics.Dynamics.Joints {
 			rB = Geometry.Rotate(localAnchorB, BodyB.Rotation);
 		}
 
+		/// <summary>The distance between the two anchors, and the unit direction from A to B.</summary>
+		protected float AnchorDistance(out Vector2 direction) {
+			UpdateAnchors();
+			Vector2 d = BodyB.Position + rB - BodyA.Position - rA;
+			float distance = d.Length();
+			direction = distance > 1e-6f ? d / distance : Vector2.Zero;
+			return distance;
+		}
+
 		protected Vector2 AnchorVelocityDifference() {
 			return BodyB.LinearVelocity + Geometry.Cross(BodyB.angularVelocity, rB) -
 				BodyA.LinearVelocity - Geometry.Cross(BodyA.angularVelocity, rA);
@@ -139,20 +148,11 @@ namespace FarseerPhysics.Dynamics.Joints {
 
 		public DistanceJoint(Body bodyA, Body bodyB, Vector2 anchorA, Vector2 anchorB, bool useWorldCoordinates)
 			: base(bodyA, bodyB, anchorA, anchorB, useWorldCoordinates) {
-			length = (bodyB.GetWorldPoint(localAnchorB) - bodyA.GetWorldPoint(localAnchorA)).Length();
-		}
-
-		/// <summary>Unit direction from anchor A to anchor B, and their distance.</summary>
-		protected float Direction(out Vector2 direction) {
-			UpdateAnchors();
-			Vector2 d = BodyB.Position + rB - BodyA.Position - rA;
-			float distance = d.Length();
-			direction = distance > 1e-6f ? d / distance : Vector2.Zero;
-			return distance;
+			length = AnchorDistance(out u);
 		}
 
 		internal override void InitVelocityConstraints(float dt) {
-			float distance = Direction(out u);
+			float distance = AnchorDistance(out u);
 			float inverseMass = InverseMass(u);
 			gamma = 0;
 			bias = 0;
@@ -178,7 +178,7 @@ namespace FarseerPhysics.Dynamics.Joints {
 				return;
 			}
 			Vector2 direction;
-			float c = MathHelper.Clamp(Direction(out direction) - length, -MaxCorrection, MaxCorrection);
+			float c = MathHelper.Clamp(AnchorDistance(out direction) - length, -MaxCorrection, MaxCorrection);
 			float inverseMass = InverseMass(direction);
 			if (inverseMass > 0) {
 				ApplyCorrection(-c / inverseMass * direction);
@@ -201,20 +201,12 @@ namespace FarseerPhysics.Dynamics.Joints {
 
 		public RopeJoint(Body bodyA, Body bodyB, Vector2 anchorA, Vector2 anchorB, bool useWorldCoordinates)
 			: base(bodyA, bodyB, anchorA, anchorB, useWorldCoordinates) {
-			maxLength = (bodyB.GetWorldPoint(localAnchorB) - bodyA.GetWorldPoint(localAnchorA)).Length();
-		}
-
-		private float Stretch(out Vector2 direction) {
-			UpdateAnchors();
-			Vector2 d = BodyB.Position + rB - BodyA.Position - rA;
-			float distance = d.Length();
-			direction = distance > 1e-6f ? d / distance : Vector2.Zero;
-			return distance - maxLength;
+			maxLength = AnchorDistance(out u);
 		}
 
 		internal override void InitVelocityConstraints(float dt) {
 			invDt = 1 / dt;
-			slack = Stretch(out u);
+			slack = AnchorDistance(out u) - maxLength;
 			float inverseMass = InverseMass(u);
 			mass = inverseMass > 0 ? 1 / inverseMass : 0;
 			if (slack <= 0) {
@@ -236,7 +228,7 @@ namespace FarseerPhysics.Dynamics.Joints {
 
 		internal override void SolvePositionConstraints() {
 			Vector2 direction;
-			float c = MathHelper.Clamp(Stretch(out direction), 0, MaxCorrection);
+			float c = MathHelper.Clamp(AnchorDistance(out direction) - maxLength, 0, MaxCorrection);
 			float inverseMass = InverseMass(direction);
 			if (c > 0 && inverseMass > 0) {
 				ApplyCorrection(-c / inverseMass * direction);

@@ -34,11 +34,11 @@ namespace FarseerPhysics.Dynamics {
 		private readonly List<Controller> controllers = new List<Controller>();
 		private readonly Dictionary<(Fixture, Fixture), Contact> contacts = new Dictionary<(Fixture, Fixture), Contact>();
 
-		public Vector2 Gravity;
+		private readonly Vector2 gravity;
 		public ContactManager ContactManager { get; private set; }
 
 		public World(Vector2 gravity) {
-			Gravity = gravity;
+			this.gravity = gravity;
 			ContactManager = new ContactManager();
 		}
 
@@ -100,7 +100,7 @@ namespace FarseerPhysics.Dynamics {
 			foreach (Body b in moving) {
 				Vector2 acceleration = b.invMass * b.force;
 				if (!b.IgnoreGravity) {
-					acceleration += Gravity;
+					acceleration += gravity;
 				}
 				b.LinearVelocity += dt * acceleration;
 				b.angularVelocity += dt * b.invI * b.torque;
