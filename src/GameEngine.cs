@@ -284,7 +284,7 @@ namespace Physics
         /// The get property for the height of the canvas
         /// </summary>
         public static int CanvasHeight { get { return canvas.Height; } }
-        public static int Cue { get { return Cue; } }
+        public static int Cue { get; }
         Song song;
         SoundEffect fknt;
         bool playonce;

@@ -22,6 +22,7 @@ namespace Physics.Tests {
 				Assert.NotNull(TestGame.Canvas.Font);
 				Assert.True(TestGame.FramesDrawn >= 1);
 				Assert.Equal(MediaState.Playing, MediaPlayer.State);
+				Assert.Equal(0, GameEngine.Cue);
 			});
 		}
 
