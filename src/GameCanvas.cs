@@ -814,8 +814,9 @@ namespace Physics {
           * @param position The position of the text (in screen coordinates)
           */
         public void DrawText(string text, Microsoft.Xna.Framework.Color tint, Vector2 position) {
-            // Position is multiplied by Scale here, while the overlays divide by it.
-            spriteBatch.DrawString(font, text, position * Scale, tint);
+            // Position is divided by Scale, as in the overlays, so the pass transform puts it back
+            // on the given screen pixel.
+            spriteBatch.DrawString(font, text, position / Scale, tint);
         }
 
         /**
@@ -830,7 +831,7 @@ namespace Physics {
           * @param font  The font to use
           */
         public void DrawText(string text, Microsoft.Xna.Framework.Color tint, Vector2 position, SpriteFont font) {
-            spriteBatch.DrawString(font, text, position * Scale, tint);
+            spriteBatch.DrawString(font, text, position / Scale, tint);
         }
 
         /**

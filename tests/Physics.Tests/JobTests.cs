@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Physics.Platform;
@@ -23,6 +24,32 @@ namespace Physics.Tests {
 				Assert.True(TestGame.FramesDrawn >= 1);
 				Assert.Equal(MediaState.Playing, MediaPlayer.State);
 				Assert.Equal(0, GameEngine.Cue);
+			});
+		}
+
+		[Fact]
+		public void TextLandsOnItsScreenPixelWhateverTheWorldScale() {
+			TestGame.Run(() => {
+				GameCanvas canvas = TestGame.Canvas;
+				GraphicsDevice device = canvas.SpriteBatch.GraphicsDevice;
+				Color[] pixels = new Color[canvas.Width * canvas.Height];
+				using (RenderTarget2D target = new RenderTarget2D(device, canvas.Width, canvas.Height)) {
+					device.SetRenderTarget(target);
+					device.Clear(Color.Transparent);
+					canvas.Camera.Zoom = 1;
+					canvas.Camera.Position = Vector2.Zero;
+					canvas.Scale = new Vector2(2, 2);
+					canvas.BeginSpritePass(BlendState.AlphaBlend);
+					canvas.DrawText("W", Color.White, new Vector2(100, 60));
+					canvas.EndSpritePass();
+					canvas.Scale = Vector2.One;
+					device.SetRenderTarget(null);
+					target.GetData(pixels);
+				}
+				int[] inked = Enumerable.Range(0, pixels.Length).Where(i => pixels[i].A > 0).ToArray();
+				Assert.NotEmpty(inked);
+				Assert.InRange(inked.Min(i => i % canvas.Width), 100, 120);
+				Assert.InRange(inked.Min(i => i / canvas.Width), 60, 100);
 			});
 		}
 
