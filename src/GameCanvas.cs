@@ -544,6 +544,8 @@ namespace Physics {
             window = null;
             // After this call, Reset and DrawPolygons can no longer reach the device.
             effect.Dispose();
+            spriteBatch.Dispose();
+            _spriteBatch.Dispose();
         }
 
         /**
@@ -650,7 +652,7 @@ namespace Physics {
             } else if (image == PlatformWorldController.airBubbleTexture || image == PlatformWorldController.bananaTexture) {
                 if (image == PlatformWorldController.bananaTexture) {
                     bananarotation -= angleOfChange * 5 / 20;
-                    bananarotation -= (float)MathHelper.Clamp(airrotation, 0, PI2);
+                    bananarotation -= (float)MathHelper.Clamp(bananarotation, 0, PI2);
                     angle = bananarotation;
                     scale = scale * 1;
                 } else {

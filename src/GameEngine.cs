@@ -566,8 +566,8 @@ namespace Physics
 
                 MediaPlayer.Stop(); //resets the music
                 // The end-of-game check is repeated here so Esc on the final win still plays the
-                // ending. Any other Esc goes to the menu.
-                if (currentWorld != null && currentWorld.CurrentLevel > currentWorld.LastLevel) //sets the game to play the end game cutscene
+                // ending. Any other Esc, also after the ending, goes to the menu.
+                if (currentWorld != null && currentWorld.Succeeded && currentWorld.CurrentLevel > currentWorld.LastLevel) //sets the game to play the end game cutscene
                 {
                     currentScene1 = ending1_1;
                     currentScene2 = ending1_2;
@@ -628,7 +628,7 @@ namespace Physics
                         // one button to an adjacent one plays nothing.
                         if (playonce)
                         {
-                            fknt.CreateInstance().Play();
+                            fknt.Play();
                             playonce = false;
                         }
                     }
@@ -753,7 +753,7 @@ namespace Physics
                     {
                         if (playonce)
                         {
-                            fknt.CreateInstance().Play();
+                            fknt.Play();
                             playonce = false;
                         }
                     }
@@ -769,6 +769,7 @@ namespace Physics
                         // Levels 1, 6 and 11 open a set and go through their cutscene first. The
                         // cutscene's ending sets scale, background and the loading timer itself.
                         if (lev == 1 || lev == 6 || lev == 11){
+                            sceneFrame = 0;
                             CutsceneSetup(lev);}
                         else
                         {
@@ -1795,10 +1796,8 @@ namespace Physics
                             canvas.DrawOverlay(meterborder, Color.White, HUDLayer, new Vector2((fMax - fMin) / 6 + .4f, 1.9f));
                             float fCap = ((PlatformWorldController)currentWorld).CurrentBalloons[0].Cap;
                             Vector2 Scale = new Vector2((fCap - fMin - 1) / 6, 1.5f);
-                            // The colour goes from red to green as Cap approaches the range size.
-                            // Cap is divided by (MaxCap − MinCap) without subtracting MinCap, so
-                            // the ratio can pass 1 when MinCap is above 0.
-                            Color FillBar = Color.Lerp(Color.Firebrick, Color.LawnGreen, fCap / (fMax - fMin));
+                            // The colour goes from red to green as Cap goes from MinCap to MaxCap.
+                            Color FillBar = Color.Lerp(Color.Firebrick, Color.LawnGreen, (fCap - fMin) / (fMax - fMin));
                             // The fill is shifted left by half the missing capacity, so a partly
                             // empty bar stays anchored toward one side of the border.
                             canvas.DrawOverlay(meter, FillBar, HUDLayer - new Vector2((fMax - fCap) / 2, 0), Scale);
