@@ -59,15 +59,13 @@ namespace Physics.Platform {
                 linearVel.X = Math.Sign(linearVel.X) * avatar.MaxSpeed;
                 avatar.LinearVelocity = linearVel;
             } else {
-                force = accel * force;
                 // Acceleration ramps 0, 0.5, 1 over successive steps, so the first step after a
                 // direction change pushes nothing.
+                avatar.Body.ApplyForce(accel * force, avatar.Position);
                 accel += 0.5f;
                 accel = MathHelper.Clamp(accel, 0.0f, 1.0f);
-
-                avatar.Body.ApplyForce(force, avatar.Position);
             }
-            // A change in input force restarts the acceleration ramp.
+            // A change in input force, not in the scaled push, restarts the acceleration ramp.
             if (force.X != prevDir) {
                 prevDir = force.X;
                 accel = 0.0f;

@@ -90,15 +90,19 @@ namespace Physics.Tests {
 				TestGame.Frames(world, 30);
 				float x = world.Avatar.X, fastest = 0;
 				TestGame.Hold(Keys.Right);
-				TestGame.Frames(world, 30);
+				// A held input keeps pushing at full strength once the ramp is up: MaxSpeed in 5 frames.
+				TestGame.Frames(world, 5);
+				Assert.True(world.Avatar.LinearVelocity.X >= world.Avatar.MaxSpeed, "at " + world.Avatar.LinearVelocity.X);
+				TestGame.Frames(world, 25);
 				for (int i = 0; i < 30; i++) {
 					TestGame.Frames(world, 1);
 					fastest = Math.Max(fastest, world.Avatar.LinearVelocity.X);
 				}
 				Assert.True(world.Avatar.X > x + 1.5f);
-				// The force controller clips the speed to MaxSpeed; one step's push may carry it a
-				// little past that before the next clip.
-				Assert.InRange(fastest, world.Avatar.MaxSpeed, world.Avatar.MaxSpeed * 1.25f);
+				// The force controller clips the speed to MaxSpeed; one step's full push, taken
+				// just under it, may carry it past that before the next clip.
+				float push = world.Avatar.Movement / world.Avatar.Body.Mass * 1.25f * TestGame.Dt;
+				Assert.InRange(fastest, world.Avatar.MaxSpeed, world.Avatar.MaxSpeed + push);
 
 				TestGame.Hold();
 				TestGame.Frames(world, 30);
