@@ -1816,9 +1816,11 @@ namespace Physics.Platform {
                     forceController.impy = -0.8f;
                 } else {
                     float stringWidth = (stringTexture.Width / SX);
-                    // After each shrink a new revolute joint ties the balloon to its string at a
-                    // third of the new radius, matching the smaller balloon.
-                    JointFactory.CreateRevoluteJoint(world, currentBalloons[0].Body, currentBalloons[0].BalloonString.Body,
+                    // After each shrink a new revolute joint, in place of the old one in B2S, ties
+                    // the balloon to its string at a third of the new radius, matching the smaller
+                    // balloon.
+                    world.RemoveJoint(currentBalloons[0].B2S);
+                    currentBalloons[0].B2S = JointFactory.CreateRevoluteJoint(world, currentBalloons[0].Body, currentBalloons[0].BalloonString.Body,
                         new Vector2(0, currentBalloons[0].Radius / 3), new Vector2(-stringWidth / 2, 0), false);
                     // Lift follows fullness. For example, Cap 75 of 100 gives -0.4 * 0.75 - 0.8 =
                     // -1.1.

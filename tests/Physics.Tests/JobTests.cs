@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using FarseerPhysics.Dynamics;
+using FarseerPhysics.Dynamics.Joints;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -131,6 +134,11 @@ namespace Physics.Tests {
 				TestGame.Frames(world, 2);
 				TestGame.Hold();
 				Assert.Equal(cap - 1, front.Cap);
+				// The shrunk balloon is tied to its string by one joint, the new B2S, not by one more
+				// each shot.
+				var joints = (IEnumerable<Joint>)typeof(World).GetField("joints", BindingFlags.NonPublic | BindingFlags.Instance)
+					.GetValue(world.World);
+				Assert.Same(front.B2S, Assert.Single(joints, j => j.BodyA == front.Body && j.BodyB == front.BalloonString.Body));
 				BulletObject[] bullets = world.AllObjects.OfType<BulletObject>().ToArray();
 				Assert.Equal(3, bullets.Length);
 				Assert.All(bullets, b => Assert.True(b.LinearVelocity.Length() > 5));
