@@ -279,8 +279,9 @@ namespace Physics.Platform
                 nextStep = false;
             }
 
-            // Type 0 bullets pass through balloons. Higher types pop an attached, non-collectable
-            // balloon, drop lift to -0.8 and remove the first entry of CurrentBalloons.
+            // Type 0 bullets pass through balloons. Higher types pop a non-collectable balloon and
+            // take it out of CurrentBalloons; popping the held one, its first entry, drops lift to
+            // -0.8.
             if (b1.UserData is BalloonObject && b2.UserData is BulletObject) {
                 BulletObject b = b2.UserData as BulletObject;
                 BalloonObject a = b1.UserData as BalloonObject;
@@ -288,11 +289,13 @@ namespace Physics.Platform
                     nextStep = false;
                 }
 				else if (!a.IsPopped && !a.Collectable) {
-                    world.ForceController.impy = -0.8f;
+                    if (world.CurrentBalloons.IndexOf(a) == 0) {
+                        world.ForceController.impy = -0.8f;
+                    }
                     a.IsPopped = true;
                     b.Remove = true;
                     world.FadingBullets.Remove(b);
-                    world.CurrentBalloons.RemoveAt(0);
+                    world.CurrentBalloons.Remove(a);
                 }
             }
             
@@ -305,11 +308,13 @@ namespace Physics.Platform
                     nextStep = false;
                 }
 				else if (!a.IsPopped && !a.Collectable) {
-                    world.ForceController.impy = -0.8f;
+                    if (world.CurrentBalloons.IndexOf(a) == 0) {
+                        world.ForceController.impy = -0.8f;
+                    }
                     a.IsPopped = true;
                     b.Remove = true;
                     world.FadingBullets.Remove(b);
-                    world.CurrentBalloons.RemoveAt(0);
+                    world.CurrentBalloons.Remove(a);
                 }
             }
 

@@ -243,6 +243,15 @@ namespace Physics.Tests {
 
 				PlatformWorldController rebuilt = new PlatformWorldController(TestGame.Canvas, 1, world.LD);
 				Assert.Equal(checkpoint, rebuilt.Avatar.Position);
+
+				// An enemy shot that pops the balloon let go leaves the held one and its lift alone.
+				BalloonObject old = world.CurrentBalloons.First(b => b.Detached);
+				float lift = world.ForceController.impy;
+				world.AddObject(new BulletObject(PlatformWorldController.bananaTexture, old.Position, 0.1f, 25, 1));
+				TestGame.Frames(world, 1);
+				Assert.True(old.IsPopped);
+				Assert.Same(balloon, world.CurrentBalloons[0]);
+				Assert.Equal(lift, world.ForceController.impy);
 			});
 		}
 
