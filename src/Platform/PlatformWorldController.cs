@@ -585,7 +585,7 @@ namespace Physics.Platform {
 
             // The file is still opened on the checkpoint path. It is closed without being read. A
             // CurrentLevel outside the Levels array throws here.
-            fs = new FileStream("Content/Levels/" + Levels[CurrentLevel].Name, FileMode.Open);
+            fs = new FileStream(Levels[CurrentLevel].FullName, FileMode.Open);
             fs.Position = 0;
 
             if (!checkpt) {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using FarseerPhysics.Dynamics;
@@ -69,6 +70,17 @@ namespace Physics.Tests {
 					Assert.False(front.Collectable);
 					Assert.Same(world.Avatar.Body, world.CurrentJoint.BodyA);
 					Assert.Same(front.BalloonString.getLast(), world.CurrentJoint.BodyB);
+				}
+
+				// A level file in a subfolder of Content/Levels is listed and opened too.
+				DirectoryInfo folder = Directory.CreateDirectory("Content/Levels/More");
+				try {
+					File.Copy("Content/Levels/Level15.xml", "Content/Levels/More/Level16.xml");
+					PlatformWorldController extra = TestGame.Level(16);
+					Assert.Equal(16, extra.LastLevel);
+					Assert.Contains(extra.Avatar, extra.AllObjects);
+				} finally {
+					folder.Delete(true);
 				}
 			});
 		}
