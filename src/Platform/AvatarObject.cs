@@ -300,6 +300,7 @@ namespace Physics.Platform {
 				if (Body.LinearVelocity.Y <= 0.0f && LAST_VY >= 0.0f) {
 					inAir = false;
 					LAST_VY = -1f;
+					zeroCount = 0;
 				} else if ((LAST_VY <= 0.0f && Body.LinearVelocity.Y > 0.0f)
 				    || (LAST_VY <= 0.0f && Body.LinearVelocity.Y < 0.0f)) {
 					// Records vertical velocity only while LAST_VY is still non-positive, so the

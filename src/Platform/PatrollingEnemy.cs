@@ -246,6 +246,7 @@ namespace Physics.Platform {
 				if (Body.LinearVelocity.Y <= 0f && LAST_VY >= 0f) {													// last velocity 0 or more, current 0 or less
 					inAir = false;																					// jump is over
 					LAST_VY = -1;																					// reset the stored Y velocity
+					zeroCount = 0;																					// restart the count
 				} else if (LAST_VY <= 0f && Body.LinearVelocity.Y > 0f) {											// last velocity 0 or less, current above 0
 					LAST_VY = Body.LinearVelocity.Y;																// store the current Y velocity
 				} else if (LAST_VY <= 0f && Body.LinearVelocity.Y < 0f) {											// last velocity 0 or less, current below 0

@@ -162,6 +162,34 @@ namespace Physics.Tests {
 		}
 
 		[Fact]
+		public void ZeroSpeedUpdatesInTheAirDoNotEndALaterJump() {
+			TestGame.Run(() => {
+				PlatformWorldController world = TestGame.Level(2);
+				AvatarObject avatar = world.Avatar;
+				avatar.IsJumping = true;
+				PatrollingEnemy hopper = world.AllObjects.OfType<PatrollingEnemy>().First(p => p.Type > 0);
+				Action<PhysicsObject, Func<bool>> jumps = (jumper, grounded) => {
+					// Jumps that each read a zero vertical speed once in the air, then rise, fall and
+					// land by the velocity check: none may end before its landing.
+					for (int jump = 1; jump <= 3; jump++) {
+						jumper.LinearVelocity = Vector2.Zero;
+						while (grounded()) {
+							jumper.Update(TestGame.Dt);
+						}
+						foreach (float vy in new[] { 0f, -1f, 1f, 0f }) {
+							Assert.False(grounded(), jumper + " landed in mid-air on jump " + jump);
+							jumper.LinearVelocity = new Vector2(0, vy);
+							jumper.Update(TestGame.Dt);
+						}
+						Assert.True(grounded());
+					}
+				};
+				jumps(avatar, () => avatar.IsGrounded);
+				jumps(hopper, () => hopper.IsGrounded);
+			});
+		}
+
+		[Fact]
 		public void LevelCameraClampsToItsLimits() {
 			TestGame.Run(() => {
 				GameCanvas canvas = TestGame.Canvas;
