@@ -38,7 +38,7 @@ namespace Physics.Platform
             {
                 if (balloonQueue[i].Body != null)
                 {
-                    if (!balloonQueue[i].Body.Enabled) { return; }
+                    if (!balloonQueue[i].Body.Enabled) { continue; }
 
                     Vector2 tempForce = balloonQueue[i].Force;
 

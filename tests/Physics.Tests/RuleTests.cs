@@ -162,6 +162,19 @@ namespace Physics.Tests {
 		}
 
 		[Fact]
+		public void BalloonForcesSkipOnlyABalloonWhoseBodyIsDisabled() {
+			TestGame.Run(() => {
+				PlatformWorldController world = TestGame.Level(1);
+				BalloonObject off = world.AllObjects.OfType<BalloonObject>().First(b => b.Collectable);
+				off.Body.Enabled = false;
+				BalloonObject held = world.CurrentBalloons[0];
+				held.LinearVelocity = new Vector2(0, 1);
+				new BalloonForceController(new List<BalloonObject> { off, held }).Update(TestGame.Dt);
+				Assert.Equal(0.04f, held.LinearVelocity.Y);
+			});
+		}
+
+		[Fact]
 		public void ZeroSpeedUpdatesInTheAirDoNotEndALaterJump() {
 			TestGame.Run(() => {
 				PlatformWorldController world = TestGame.Level(2);
