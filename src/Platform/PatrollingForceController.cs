@@ -61,8 +61,9 @@ namespace Physics.Platform {
 					patroller.Body.ApplyForce(force, patroller.Position);
 				}
 
-				// Don't increase speed if already at max speed.
-				if (Math.Abs(velocity.X) >= patroller.MaxSpeed) {
+				// Don't increase speed if already at max speed, unless the input points the other
+				// way: then it is pushed back as usual, so it can turn around.
+				if (Math.Abs(velocity.X) >= patroller.MaxSpeed && velocity.X * movement.X >= 0) {
 					// At or above the cap, the velocity is set to exactly plus or minus MaxSpeed
 					// instead of being pushed further.
 					velocity.X = Math.Sign(velocity.X) * patroller.MaxSpeed;
