@@ -224,9 +224,7 @@ namespace Physics.Platform {
 			body.FixedRotation = true;
             if (ign != null)
             {
-                // The loop stops at Count - 1, so the last object in ign is not passed to
-                // IgnoreCollisionWith.
-                for (int i = 0; i < ign.Count - 1; i++)
+                for (int i = 0; i < ign.Count; i++)
                 {
                     body.IgnoreCollisionWith(ign[i].Body);
                 }

@@ -63,6 +63,13 @@ namespace Physics.Tests {
 				TestGame.Frames(world, 1);
 				anchor.Position = held;
 				Answered(answers, anchor, avatar.Body, false, "anchor/avatar");
+
+				// An avatar made to ignore the ground falls through it.
+				AvatarObject ghost = new AvatarObject(PlatformWorldController.avatarTexture, avatar.Position + new Vector2(1, 0),
+					new Vector2(0.45f, 0.45f), PlatformWorldController.livesTexture, new List<PhysicsObject> { ground });
+				world.AddObject(ghost);
+				TestGame.Frames(world, 30);
+				Assert.True(ghost.Y > avatar.Y + 0.5f, "ghost stands at " + ghost.Y);
 			});
 		}
 
