@@ -172,9 +172,7 @@ namespace Physics.Platform
                 // ignore collisions with the given objects
                 if (ign != null)
                 {
-                    // The upper bound is ign.Count - 1, so the last entry in ign is not passed to
-                    // IgnoreCollisionWith.
-                    for (int y=0; y<ign.Count-1; y++)
+                    for (int y=0; y<ign.Count; y++)
                     {
                         bodies[x].Body.IgnoreCollisionWith(ign[y].Body);
                     }
