@@ -221,10 +221,13 @@ namespace Physics.Platform {
 
 		/// <summary>
 		/// Level editor format: fields separated by '_', vector parts by ','. The last field joins
-		/// facing and bullet type with no separator, e.g. "True1".
+		/// facing and bullet type with no separator, e.g. "True1". The texture is named shooter,
+		/// shooter2 or shooter3.
 		/// </summary>
 		public override string ToString() {
 			string output = "ProjectileEnemy_shooterTexture_";
+			if (Texture == PlatformWorldController.shooter2Texture) { output = "ProjectileEnemy_shooter2Texture_"; }
+			else if (Texture == PlatformWorldController.shooter3Texture) { output = "ProjectileEnemy_shooter3Texture_"; }
 			output += Body.Position.X + "," + Body.Position.Y + "_";
 			output += Dimension.X + "," + Dimension.Y + "_";
 			output += Health + "_";

@@ -60,8 +60,10 @@ namespace Physics.Tests {
 		[Fact]
 		public void EachLevelLoadsItsOwnFileWithAvatarGoalAndTiedBalloon() {
 			TestGame.Run(() => {
+				HashSet<string> shooters = new HashSet<string>();
 				for (int level = 1; level <= 15; level++) {
 					PlatformWorldController world = TestGame.Level(level);
+					shooters.UnionWith(world.AllObjects.OfType<ProjectileEnemy>().Select(e => e.ToString().Split('_')[1]));
 					Assert.Equal(level.ToString(), world.LD.levelNum);
 					Assert.Equal(15, world.LastLevel);
 					Assert.Contains(world.Avatar, world.AllObjects);
@@ -71,6 +73,8 @@ namespace Physics.Tests {
 					Assert.Same(world.Avatar.Body, world.CurrentJoint.BodyA);
 					Assert.Same(front.BalloonString.getLast(), world.CurrentJoint.BodyB);
 				}
+				// Saved in the level editor's form, each shooter keeps the name of its texture.
+				Assert.Equal(new[] { "shooter2Texture", "shooter3Texture", "shooterTexture" }, shooters.OrderBy(n => n));
 
 				// A level file in a subfolder of Content/Levels is listed and opened too.
 				DirectoryInfo folder = Directory.CreateDirectory("Content/Levels/More");
