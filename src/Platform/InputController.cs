@@ -12,8 +12,7 @@ namespace Physics.Platform {
 		/// </summary>
 		private bool isJumping;
 		/// <summary>
-		/// Only the keyboard path writes isMoving; with a gamepad connected it keeps whatever the
-		/// last keyboard read left.
+		/// Level-triggered: true on every frame the button or key is held.
 		/// </summary>
 		public bool Jumping {
 			get { return isJumping; }
@@ -72,6 +71,7 @@ namespace Physics.Platform {
 			GamePadState gpc = GamePad.GetState(PlayerIndex.One);
 
 			horizontal = gpc.ThumbSticks.Left.X;
+			isMoving = horizontal != 0.0f;
 			isJumping = (gpc.Buttons.A == ButtonState.Pressed);
 			isFiring = gpc.Buttons.X == ButtonState.Pressed;
 		}
