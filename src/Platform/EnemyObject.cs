@@ -85,7 +85,7 @@ namespace Physics.Platform {
 		}
 		
 		public override void Draw(GameCanvas canvas) {
-			canvas.DrawSprite(texture,Color.White,new Vector2());
+			canvas.DrawSprite(texture,Color.White,Position);
 		}
 	}
 
