@@ -348,10 +348,10 @@ namespace Physics.Platform {
 				} else {
 					framePause++;
 				}
-				// Skips walkFrame 1 so the walk cycle never shows frame 1, which belongs to the
-				// idle pair.
-				if (walkFrame == 1)
-					walkFrame++;
+				// Keeps the walk cycle on frames 2 to 4: it skips walkFrame 1, which belongs to the
+				// idle pair, and wraps from 5 back to 2.
+				if (walkFrame == 1 || walkFrame > 4)
+					walkFrame = 2;
 				frame = walkFrame % 5;
 				if (IsShooting || shootCooldown != 0) {
 					frame += 10;
