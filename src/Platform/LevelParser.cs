@@ -39,7 +39,7 @@ namespace Physics.Platform
         public void LoadLevelFile(String levelFile)
         {
             // Every level element in the file appends to the same list.
-            XmlReader readers = XmlReader.Create(levelFile);
+            using XmlReader readers = XmlReader.Create(levelFile);
 
             while (readers.Read())
             {
