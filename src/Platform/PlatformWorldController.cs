@@ -1537,11 +1537,11 @@ namespace Physics.Platform {
                     new Vector2(0, balloonTexture.Height / 2 / SY / 3), new Vector2(-stringWidth / 2, 0), false);
 
                 balloon.B2S = balloonStringJoint2;
-                // A balloon more than 1 unit horizontally from the avatar's start (after removing
-                // the 0.5 offset) is pinned to an invisible tiny circle body through Holder. It
+                // A balloon more than 1 unit horizontally from the avatar's start (the 0.5 offset
+                // above is vertical) is pinned to an invisible tiny circle body through Holder. It
                 // stays in place until that joint is dealt with elsewhere. Balloons within 1 unit
                 // get the starting balloon's float settings and are not pinned.
-                if (Math.Abs(balloon.Position.X - 0.5f - avatar.Position.X) > 1) {
+                if (Math.Abs(balloon.Position.X - avatar.Position.X) > 1) {
                     Vector2 pos = new Vector2();
                     Body b = BodyFactory.CreateCircle(world, 0.00005f, 1, this);
                     b.Position = balloon.Position;
@@ -1780,8 +1780,7 @@ namespace Physics.Platform {
             BalloonObject temp = new BalloonObject(balloonTexture);
             bool recurse = false;
             foreach (BalloonObject b in currentBalloons) {
-                // A detached balloon that has drifted above Y -5 is popped and emptied. Its Cap of
-                // 0 also lets the removal loop below release its string.
+                // A detached balloon that has drifted above Y -5 is popped and emptied.
                 if (b.Detached && b.Position.Y < -5) {
                     b.IsPopped = true;
                     b.Cap = 0;
@@ -1791,6 +1790,8 @@ namespace Physics.Platform {
                 }
             }
             if (recurse) {
+                // It leaves the list before the removal loop below, so its string is released here.
+                temp.BalloonString.Remove = true;
                 currentBalloons.Remove(temp);
             }
             // Firing spends balloon capacity. It needs an attached first balloon with Cap above
@@ -1800,6 +1801,7 @@ namespace Physics.Platform {
                 firetimer++;
                 if (firetimer > firecd) {
                     firetimer = 0;
+                    firei?.Dispose();
                     firei = fire.CreateInstance();
                     firei.Play();
                 }
@@ -1850,8 +1852,8 @@ namespace Physics.Platform {
                     currentBalloons[i].BalloonString.Remove = true;
 
                     currentBalloons.RemoveAt(i);
-                    
-                    
+                    // Steps back so the balloon that moved into slot i is checked too.
+                    i--;
                 }
             }
 
@@ -1870,6 +1872,7 @@ namespace Physics.Platform {
                     balloonQueue[i].BalloonString.Remove = true;
 
                     balloonQueue.RemoveAt(i);
+                    i--;
 
 
                 }
