@@ -286,7 +286,7 @@ namespace Physics
         public static int CanvasHeight { get { return canvas.Height; } }
         public static int Cue { get; }
         Song song;
-        SoundEffect fknt;
+        SoundEffect hoverSound;
         bool playonce;
         bool showCredits;
 
@@ -478,7 +478,7 @@ namespace Physics
             ending2_3 = content.Load<Texture2D>("Backgrounds\\Ending2-3");
             ending2_4 = content.Load<Texture2D>("Backgrounds\\Ending2-4");
             song = content.Load<Song>("Sound\\FluffingDuck");
-            fknt = content.Load<SoundEffect>("Sound\\hoverover");
+            hoverSound = content.Load<SoundEffect>("Sound\\hoverover");
             playonce = true;
             // The world controller's shared content is loaded once here, before any
             // PlatformWorldController is constructed.
@@ -628,7 +628,7 @@ namespace Physics
                         // one button to an adjacent one plays nothing.
                         if (playonce)
                         {
-                            fknt.Play();
+                            hoverSound.Play();
                             playonce = false;
                         }
                     }
@@ -753,7 +753,7 @@ namespace Physics
                     {
                         if (playonce)
                         {
-                            fknt.Play();
+                            hoverSound.Play();
                             playonce = false;
                         }
                     }
