@@ -341,12 +341,12 @@ namespace Physics
             int centerXOffset = 100;
             // LOAD_TIME is reused here as a 40 px size and row offset. Changing the loading length
             // also moves and resizes the pause icons and arrows.
-            soundI = new Rectangle(canvas.Width / 2 + (int)centerXOffsetL, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
-            musicI = new Rectangle(canvas.Width / 2  + (int)centerXOffsetL, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
-            soundL = new Rectangle(canvas.Width / 2 + (int)centerXOffsetR, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
-            soundR = new Rectangle(canvas.Width / 2 + (int)centerXOffset, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
-            musicL = new Rectangle(canvas.Width / 2 + (int)centerXOffsetR, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
-            musicR = new Rectangle(canvas.Width / 2 + (int)centerXOffset, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
+            soundI = new Rectangle(canvas.Width / 2 + centerXOffsetL, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
+            musicI = new Rectangle(canvas.Width / 2  + centerXOffsetL, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
+            soundL = new Rectangle(canvas.Width / 2 + centerXOffsetR, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
+            soundR = new Rectangle(canvas.Width / 2 + centerXOffset, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
+            musicL = new Rectangle(canvas.Width / 2 + centerXOffsetR, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
+            musicR = new Rectangle(canvas.Width / 2 + centerXOffset, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
 
             // Level Selection screen
             selectBack1 = new Rectangle(canvas.Width / 2 - 370, canvas.Height / 2 - 320, (int)buttonSize.X * 10, (int)buttonSize.Y * 2);
