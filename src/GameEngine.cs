@@ -332,21 +332,20 @@ namespace Physics
             creditsR = new Rectangle(canvas.Width / 2 - 20, 20, 600, 680);
 
             // Settings icon+buttons
-            int iconY = LOAD_TIME;
+            int iconY = 40;
             // The music row sits 60 px below the sound row, matching the meter rows drawn at +50
             // and +110.
             int lowericonY = 100;
             int centerXOffsetL = -140;
             int centerXOffsetR = -80;
             int centerXOffset = 100;
-            // LOAD_TIME is reused here as a 40 px size and row offset. Changing the loading length
-            // also moves and resizes the pause icons and arrows.
-            soundI = new Rectangle(canvas.Width / 2 + centerXOffsetL, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
-            musicI = new Rectangle(canvas.Width / 2  + centerXOffsetL, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
-            soundL = new Rectangle(canvas.Width / 2 + centerXOffsetR, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
-            soundR = new Rectangle(canvas.Width / 2 + centerXOffset, canvas.Height / 2 + iconY, LOAD_TIME, LOAD_TIME);
-            musicL = new Rectangle(canvas.Width / 2 + centerXOffsetR, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
-            musicR = new Rectangle(canvas.Width / 2 + centerXOffset, canvas.Height / 2 + lowericonY, LOAD_TIME, LOAD_TIME);
+            // The icons and arrows are 40 px squares.
+            soundI = new Rectangle(canvas.Width / 2 + centerXOffsetL, canvas.Height / 2 + iconY, 40, 40);
+            musicI = new Rectangle(canvas.Width / 2  + centerXOffsetL, canvas.Height / 2 + lowericonY, 40, 40);
+            soundL = new Rectangle(canvas.Width / 2 + centerXOffsetR, canvas.Height / 2 + iconY, 40, 40);
+            soundR = new Rectangle(canvas.Width / 2 + centerXOffset, canvas.Height / 2 + iconY, 40, 40);
+            musicL = new Rectangle(canvas.Width / 2 + centerXOffsetR, canvas.Height / 2 + lowericonY, 40, 40);
+            musicR = new Rectangle(canvas.Width / 2 + centerXOffset, canvas.Height / 2 + lowericonY, 40, 40);
 
             // Level Selection screen
             selectBack1 = new Rectangle(canvas.Width / 2 - 370, canvas.Height / 2 - 320, (int)buttonSize.X * 10, (int)buttonSize.Y * 2);
@@ -1857,12 +1856,12 @@ namespace Physics
                         canvas.drawRect(rightArrow, musicR, c4);
 
                         //boarders for the volume meters for music and sound
-                        Rectangle rmax = new Rectangle(canvas.Width / 2 - LOAD_TIME, canvas.Height / 2 + 110, LOAD_TIME * 4 - 20, 20);
-                        Rectangle rv = new Rectangle(canvas.Width / 2 - LOAD_TIME, canvas.Height / 2 + 110, (LOAD_TIME * 4 - 20) - (int)((1 - MediaPlayer.Volume) * (LOAD_TIME * 4 - 20)), 20);
+                        Rectangle rmax = new Rectangle(canvas.Width / 2 - 40, canvas.Height / 2 + 110, 140, 20);
+                        Rectangle rv = new Rectangle(canvas.Width / 2 - 40, canvas.Height / 2 + 110, 140 - (int)((1 - MediaPlayer.Volume) * 140), 20);
                         canvas.drawRect(meterborder, rmax, Color.White);
                         canvas.drawRect(meter, rv, Color.MediumPurple);
-                        Rectangle rmax1 = new Rectangle(canvas.Width / 2 - LOAD_TIME, canvas.Height / 2 + 50, LOAD_TIME * 4 - 20, 20);
-                        Rectangle rv1 = new Rectangle(canvas.Width / 2 - LOAD_TIME, canvas.Height / 2 + 50, (LOAD_TIME * 4 - 20) - (int)((1 - ((PlatformWorldController)currentWorld).SoundVolume) * (LOAD_TIME * 4 - 20)), 20);
+                        Rectangle rmax1 = new Rectangle(canvas.Width / 2 - 40, canvas.Height / 2 + 50, 140, 20);
+                        Rectangle rv1 = new Rectangle(canvas.Width / 2 - 40, canvas.Height / 2 + 50, 140 - (int)((1 - ((PlatformWorldController)currentWorld).SoundVolume) * 140), 20);
                         canvas.drawRect(meterborder, rmax1, Color.White);
                         canvas.drawRect(meter, rv1, Color.MediumPurple);
 
