@@ -1878,15 +1878,15 @@ namespace Physics
                                 canvas.Height / 2-100) +
                                 canvas.Camera.Position;
                         canvas.BeginSpritePass(BlendState.AlphaBlend);
-                        // Loading starts at LOAD_TIME (40), so the card begins fully opaque and
-                        // fades over 40 draws. The 40 here must stay equal to LOAD_TIME.
-                        Color fadeBlack = Color.Lerp(Color.Transparent, Color.White, (float)loading / 40);
+                        // Loading starts at LOAD_TIME, so the card begins fully opaque and fades over
+                        // LOAD_TIME draws.
+                        Color fadeBlack = Color.Lerp(Color.Transparent, Color.White, (float)loading / LOAD_TIME);
                         canvas.DrawOverlay(level0, fadeBlack, pos);
                         // The text and number appear from 38 down and use loading+1. They stay one
                         // step more opaque than the card behind them.
                         if (loading < 39)
                         {
-                            fadeBlack = Color.Lerp(Color.Transparent, Color.White, (float)(loading + 1) / 40);
+                            fadeBlack = Color.Lerp(Color.Transparent, Color.White, (float)(loading + 1) / LOAD_TIME);
                             canvas.DrawOverlay(levelText, fadeBlack, pos);
                             DrawLevelNumber(pos, new Vector2(0, 150), 0, fadeBlack);
                         }
