@@ -1824,12 +1824,12 @@ namespace Physics
                                 canvas.Camera.Position;
                         canvas.drawRect(soundIcon, soundI, Color.Thistle);
                         canvas.drawRect(musicIcon, musicI, Color.Thistle);
-                        Color times = Color.Thistle;
+                        Color menuColor = Color.Thistle;
                         if (scrollMenu)
                         {
-                            times = Color.WhiteSmoke;
+                            menuColor = Color.WhiteSmoke;
                         }
-                        canvas.drawRect(menuButton, menu, times);
+                        canvas.drawRect(menuButton, menu, menuColor);
                         Color pauseC1 = Color.Thistle;
                         if (scrollsoundL)
                         {
