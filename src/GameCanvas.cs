@@ -641,7 +641,7 @@ namespace Physics {
             //static rotation for bullet
             if (image == PlatformWorldController.bulletTexture) {
                 rotation += angleOfChange;
-                rotation += (float)MathHelper.Clamp(rotation, 0, PI2);
+                rotation += MathHelper.Clamp(rotation, 0, PI2);
                 angle = rotation;
                 tint = Color.Orange;
                 // Fades 25.5 alpha per age step: age 0 gives 255, age 4 gives 153, and age 10 or
@@ -652,12 +652,11 @@ namespace Physics {
             } else if (image == PlatformWorldController.airBubbleTexture || image == PlatformWorldController.bananaTexture) {
                 if (image == PlatformWorldController.bananaTexture) {
                     bananarotation -= angleOfChange * 5 / 20;
-                    bananarotation -= (float)MathHelper.Clamp(bananarotation, 0, PI2);
+                    bananarotation -= MathHelper.Clamp(bananarotation, 0, PI2);
                     angle = bananarotation;
-                    scale = scale * 1;
                 } else {
                     airrotation += angleOfChange / 20;
-                    airrotation += (float)MathHelper.Clamp(airrotation, 0, PI2);
+                    airrotation += MathHelper.Clamp(airrotation, 0, PI2);
                     angle = airrotation;
                 }
             }
