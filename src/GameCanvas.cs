@@ -70,9 +70,9 @@ namespace Physics {
         protected GameWindow window;
         protected Rectangle bounds;
 
-        /** Reference to the Monogame AddOn SpriteBatch drawing object to be used */
+        /** Reference to the XNA SpriteBatch drawing object to be used */
         protected SpriteBatch spriteBatch;
-        /** Reference to the Monogame AddOn BasicEffect drawing object to be used */
+        /** Reference to the XNA BasicEffect drawing object to be used */
         protected BasicEffect effect;
         /** The current state of the drawing object */
         protected DrawState state;
