@@ -249,7 +249,7 @@ namespace Physics.Platform
                     // 0.5 give 2 * 0.5 - 0.8 = 0.2. The ratio is not clamped, so a refill past
                     // MaxCap pushes lift higher.
                     world.ForceController.impy =
-                        world.ImpyDiff * (world.CurrentBalloons[0].Cap / world.CurrentBalloons[0].MaxCap) - 0.8f;
+                        world.ImpyDiff * (world.CurrentBalloons[0].Cap / world.CurrentBalloons[0].MaxCap) + AvatarForceController.MIN_IMP;
                     ab.Remove = true;
                     ab.COLLECTED = true;
                 }
@@ -265,7 +265,7 @@ namespace Physics.Platform
                     float capacity = ab.BubbleCapacity;
                     world.CurrentBalloons[0].Cap += capacity;
                     world.ForceController.impy =
-                        world.ImpyDiff * (world.CurrentBalloons[0].Cap / world.CurrentBalloons[0].MaxCap) - 0.8f;
+                        world.ImpyDiff * (world.CurrentBalloons[0].Cap / world.CurrentBalloons[0].MaxCap) + AvatarForceController.MIN_IMP;
                     ab.Remove = true;
                     ab.COLLECTED = true;
                     
@@ -290,7 +290,7 @@ namespace Physics.Platform
                 }
 				else if (!a.IsPopped && !a.Collectable) {
                     if (world.CurrentBalloons.IndexOf(a) == 0) {
-                        world.ForceController.impy = -0.8f;
+                        world.ForceController.impy = AvatarForceController.MIN_IMP;
                     }
                     a.IsPopped = true;
                     b.Remove = true;
@@ -309,7 +309,7 @@ namespace Physics.Platform
                 }
 				else if (!a.IsPopped && !a.Collectable) {
                     if (world.CurrentBalloons.IndexOf(a) == 0) {
-                        world.ForceController.impy = -0.8f;
+                        world.ForceController.impy = AvatarForceController.MIN_IMP;
                     }
                     a.IsPopped = true;
                     b.Remove = true;
@@ -343,7 +343,7 @@ namespace Physics.Platform
                 (b2.UserData is Physics.Objects.SpikeHitbox) && world.Avatar.Invincibility == 0) {
                 BalloonObject a = b1.UserData as BalloonObject;
                 if (!a.IsPopped) {
-                    world.ForceController.impy = -0.8f;
+                    world.ForceController.impy = AvatarForceController.MIN_IMP;
                     a.IsPopped = true;
                 }
             }
@@ -351,7 +351,7 @@ namespace Physics.Platform
                  (b1.UserData is Physics.Objects.SpikeHitbox) && world.Avatar.Invincibility == 0) {
                 BalloonObject a = b2.UserData as BalloonObject;
                 if (!a.IsPopped) {
-                    world.ForceController.impy = -0.8f;
+                    world.ForceController.impy = AvatarForceController.MIN_IMP;
                     a.IsPopped = true;
                 }
             }
@@ -467,13 +467,13 @@ namespace Physics.Platform
             if ((b1.UserData is BalloonObject) &&
                 (b2.UserData is Physics.Objects.SpikeHitbox)) {
                 BalloonObject a = b1.UserData as BalloonObject;
-                world.ForceController.impy = -0.8f;
+                world.ForceController.impy = AvatarForceController.MIN_IMP;
                 a.IsPopped = true;
             }
             if ((b2.UserData is BalloonObject) &&
                  (b1.UserData is Physics.Objects.SpikeHitbox)) {
                 BalloonObject a = b2.UserData as BalloonObject;
-                world.ForceController.impy = -0.8f;
+                world.ForceController.impy = AvatarForceController.MIN_IMP;
                 a.IsPopped = true;
             }
             // Bullet - polygon
@@ -587,7 +587,7 @@ namespace Physics.Platform
                             b.Collectable = false;
                             // Taking a balloon fully heals the avatar and gives a lift of -1.2.
                             world.Avatar.Health = world.Avatar.MaxHealth;
-                            world.ForceController.impy = -1.2f;
+                            world.ForceController.impy = AvatarForceController.MAX_IMP;
                             // Index 0 must be the newly held balloon, since the refill and pop
                             // rules act on CurrentBalloons[0]. The previous one is kept at the end
                             // of the list.
@@ -662,7 +662,7 @@ namespace Physics.Platform
                             world.CurrentJoint = j;
                             b.Collectable = false;
                             world.Avatar.Health = world.Avatar.MaxHealth;
-                            world.ForceController.impy = -1.2f;
+                            world.ForceController.impy = AvatarForceController.MAX_IMP;
                             if (world.CurrentBalloons.Count > 0) {
                                 world.CurrentBalloons.Add(world.CurrentBalloons[0]);
                                 world.CurrentBalloons[0] = b;

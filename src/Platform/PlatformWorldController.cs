@@ -1502,7 +1502,7 @@ namespace Physics.Platform {
                     new EndContactDelegate(this.ContactEnded);
             // Extra lift scale for a full balloon. impy is set to impydiff * (Cap / MaxCap) - 0.8,
             // so a full balloon gives -1.2, a half-full one -1.0, and no balloon -0.8.
-            impydiff = -0.40000004f;
+            impydiff = AvatarForceController.MAX_IMP - AvatarForceController.MIN_IMP;
             // Moves the starting balloon to 1.3 units straight above the avatar. This overrides
             // the position it was created with.
             sballoon.Position = new Vector2(avatar.X, avatar.Y - 1.3f);
@@ -1669,7 +1669,7 @@ namespace Physics.Platform {
                 currentJoint.Breakpoint = 0.0f;
                 currentBalloons[0].Detached = true;
                 currentBalloons[0].Upwards = 0.125f;
-                forceController.impy = -0.8f;
+                forceController.impy = AvatarForceController.MIN_IMP;
                 hanging = 0;
 
             } else if (dist > MAX_DIST && currentBalloons.Count > 0 && !currentBalloons[0].Detached) {
@@ -1815,7 +1815,7 @@ namespace Physics.Platform {
 
 
 
-                    forceController.impy = -0.8f;
+                    forceController.impy = AvatarForceController.MIN_IMP;
                 } else {
                     float stringWidth = (stringTexture.Width / SX);
                     // After each shrink a new revolute joint, in place of the old one in B2S, ties
@@ -1826,7 +1826,7 @@ namespace Physics.Platform {
                         new Vector2(0, currentBalloons[0].Radius / 3), new Vector2(-stringWidth / 2, 0), false);
                     // Lift follows fullness. For example, Cap 75 of 100 gives -0.4 * 0.75 - 0.8 =
                     // -1.1.
-                    forceController.impy = impydiff * ((float)currentBalloons[0].Cap / (float)currentBalloons[0].MaxCap) + -0.8f;
+                    forceController.impy = impydiff * ((float)currentBalloons[0].Cap / (float)currentBalloons[0].MaxCap) + AvatarForceController.MIN_IMP;
                     List<BulletObject> bullets = avatar.CreateFire(bulletTexture, SX, HEAVY_DENSITY);
                     for (int i = 0; i < bullets.Count; i++) {
                         fadingBullets.Add(bullets[i]);
@@ -1923,7 +1923,7 @@ namespace Physics.Platform {
             }
             // With no balloons left, lift is held at the no-balloon value of -0.8.
             if (currentBalloons.Count == 0) {
-                forceController.impy = -0.8f;
+                forceController.impy = AvatarForceController.MIN_IMP;
             }
         }
 
