@@ -1603,7 +1603,7 @@ namespace Physics.Platform {
             // WHEN THE AVATAR JUMPS
             if (avatar.IsJumping && currentBalloons.Count > 0 && Math.Abs(avatar.Position.X - currentJoint.WorldAnchorA.X) < 0.001f) {
                 currentBalloons[0].PlayerJump = true;
-                currentJoint.WorldAnchorA = new Vector2(currentJoint.WorldAnchorA.X - BASIC_RESTITION,
+                currentJoint.WorldAnchorA = new Vector2(currentJoint.WorldAnchorA.X - 0.1f,
                     currentJoint.WorldAnchorA.Y);
 
             } else if (currentBalloons.Count > 0 && avatar.IsGrounded && Math.Abs(avatar.Position.X - currentJoint.WorldAnchorA.X) > 0.001f) {
@@ -1618,10 +1618,10 @@ namespace Physics.Platform {
             // avatar's X whenever it has drifted more than 0.01.
             if (!avatar.IsGrounded && currentBalloons.Count > 0 && avatar.CoolDown == 0 && !currentBalloons[0].Detached && !currentBalloons[0].IsPopped) {
                 if (avatar.FacingRight) {
-                    currentJoint.WorldAnchorA = new Vector2(avatar.Position.X - BASIC_RESTITION,
+                    currentJoint.WorldAnchorA = new Vector2(avatar.Position.X - 0.1f,
                         currentJoint.WorldAnchorA.Y);
                 } else if (!avatar.FacingRight) {
-                    currentJoint.WorldAnchorA = new Vector2(avatar.Position.X + BASIC_RESTITION,
+                    currentJoint.WorldAnchorA = new Vector2(avatar.Position.X + 0.1f,
                         currentJoint.WorldAnchorA.Y);
                 }
 
@@ -1895,7 +1895,7 @@ namespace Physics.Platform {
                         if (currentBalloons.Count > 0) {
                             currentJoint.Breakpoint = 0.0f;
                             currentBalloons[0].Detached = true;
-                            currentBalloons[0].Upwards = BASIC_RESTITION;
+                            currentBalloons[0].Upwards = 0.1f;
                         }
                     } else if (deadZep.FadeCount > 23) {
                         deadZep.Remove = true;
