@@ -123,7 +123,7 @@ namespace Physics.Platform
                     if (e5.Health == 0) {
                         // The dropped bubble's capacity scales with the enemy's toughness, e.g.
                         // MaxHealth 3 gives 3 * 1.7 = 5.1.
-                        float bubbleHealthMultiplier = e5.MaxHealth * 1.7f;
+                        float bubbleHealthMultiplier = e5.MaxHealth * PlatformWorldController.REWARD_PERCENTAGE;
                         // The radius is half the bubble texture width converted to world units
                         // through world.SX.
                         AirBubble ab = new AirBubble(PlatformWorldController.deathTexture, PlatformWorldController.airBubbleTexture, e5.Position,
@@ -152,7 +152,7 @@ namespace Physics.Platform
                     e5.Health -= 1;
                     e5.IsHit = true;
                     if (e5.Health == 0) {
-                        float bubbleHealthMultiplier = e5.MaxHealth * 1.7f;
+                        float bubbleHealthMultiplier = e5.MaxHealth * PlatformWorldController.REWARD_PERCENTAGE;
                         AirBubble ab = new AirBubble(PlatformWorldController.deathTexture,
                             PlatformWorldController.airBubbleTexture, e5.Position,
                             PlatformWorldController.airBubbleTexture.Width / 2 / world.SX, bubbleHealthMultiplier, e5);
