@@ -599,7 +599,7 @@ namespace Physics.Platform
                                 world.CurrentBalloons.Add(b);
                             }
                             b.Upwards = 0.25f;
-                            b.Density = 0.005f;
+                            b.Density = BalloonObject.DEFAULT_DENSITY;
                             // Disables the body that held the balloon in place before pickup, so
                             // it no longer pins it. A balloon that started near the avatar has none.
                             b.Holder?.BodyB.Enabled = false;
@@ -671,7 +671,7 @@ namespace Physics.Platform
                                 world.CurrentBalloons.Add(b);
                             }
                             b.Upwards = 0.25f;
-                            b.Density = 0.005f;
+                            b.Density = BalloonObject.DEFAULT_DENSITY;
                             b.Holder?.BodyB.Enabled = false;
 							world.BForceController.BalloonQueue.Add(b);
                         }

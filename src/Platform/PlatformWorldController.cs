@@ -1421,7 +1421,7 @@ namespace Physics.Platform {
             // Weak lift and very low density keep the starting balloon floating above the avatar
             // without lifting it off the ground. Nearby level balloons get the same values below.
             sballoon.Upwards = 0.25f;
-            sballoon.Density = 0.005f;
+            sballoon.Density = BalloonObject.DEFAULT_DENSITY;
             sballoon.Avatar = avatar;
             // The starting balloon is marked not collectable.
             sballoon.Collectable = false;
@@ -1549,7 +1549,7 @@ namespace Physics.Platform {
                     balloon.Holder = j;
                     this.invisibleAnchors.Add(b);
                 } else {
-                    balloon.Density = 0.005f;
+                    balloon.Density = BalloonObject.DEFAULT_DENSITY;
                     balloon.Upwards = 0.25f;
                 }
             }
