@@ -1403,7 +1403,7 @@ namespace Physics.Platform {
             // The density change is made after AddObject.
             avatar.Density *= 1.09f;
             Vector2 sstringDim = new Vector2();
-            sstringDim.X = 6;
+            sstringDim.X = BRIDGE_WIDTH;
             // String segment sizes are the texture's pixel size divided by the SX/SY scale,
             // converting pixels to world units.
             sstringDim.Y = stringTexture.Height / SY;
@@ -1517,7 +1517,7 @@ namespace Physics.Platform {
                 balloon.MiniMe = mbo;
                 balloon.Order = mbo.order;
                 Vector2 stringDim = new Vector2();
-                stringDim.X = 6;
+                stringDim.X = BRIDGE_WIDTH;
                 stringDim.Y = stringTexture.Height / SY;
                 float stringWidth = (stringTexture.Width / SX);
                 BalloonString string1 = new BalloonString(stringTexture, mbo.position + new Vector2(0, 1), stringWidth / 1.6f,
