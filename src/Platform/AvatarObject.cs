@@ -352,7 +352,7 @@ namespace Physics.Platform {
 				// idle pair, and wraps from 5 back to 2.
 				if (walkFrame == 1 || walkFrame > 4)
 					walkFrame = 2;
-				frame = walkFrame % 5;
+				frame = walkFrame % numWalkFrames;
 				if (IsShooting || shootCooldown != 0) {
 					frame += 10;
 				}
