@@ -52,9 +52,6 @@ namespace Physics.Platform
             Body b1 = contact.FixtureA.Body;
             Body b2 = contact.FixtureB.Body;
 
-            Object o1 = contact.FixtureA.UserData;
-            Object o2 = contact.FixtureB.UserData;
-
             // Starts as "collide". Each rule below may only flip it, except the thorn rule, which
             // can set it back to true.
             bool nextStep = true;

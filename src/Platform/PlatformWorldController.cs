@@ -628,9 +628,6 @@ namespace Physics.Platform {
         }
 
         protected void serializer_UnknownAttribute(object sender, XmlAttributeEventArgs e) {
-
-            System.Xml.XmlAttribute attr = e.Attr;
-
         }
         /**
          * Lays out the game geography.
@@ -1562,19 +1559,13 @@ namespace Physics.Platform {
         /// </summary>
         private Boolean ContactStarted(Contact contact) {
 
-            Boolean retval = collisionContr.ContactStarted(contact);
-            return retval;
+            return collisionContr.ContactStarted(contact);
         }
 
         /// <summary>
-        /// End-contact handling reads the two bodies and user data but acts on neither.
+        /// End-contact handling does nothing.
         /// </summary>
         private void ContactEnded(Contact contact) {
-            Body o1 = contact.FixtureA.Body;
-            Body o2 = contact.FixtureB.Body;
-            Object f1 = contact.FixtureA.UserData;
-            Object f2 = contact.FixtureB.UserData;
-            
     }
         #region Update
 
