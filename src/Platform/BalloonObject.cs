@@ -276,8 +276,7 @@ namespace Physics.Platform {
 
 		/** represent string data */
 		public override string ToString() {
-			string s = "BalloonObject_balloonTexture_" + Body.Position.X + "," + Body.Position.Y + "_" + Radius;
-			return s;
+			return "BalloonObject_balloonTexture_" + Body.Position.X + "," + Body.Position.Y + "_" + Radius;
 		}
 
 		/** updates this object */

@@ -559,7 +559,6 @@ namespace Physics.Platform {
             // When level data is passed in, the level is rebuilt from that data without rereading
             // the file. This is the checkpoint path.
             if (lvlDta != null) {
-                levelData = null;
                 levelData = lvlDta;
 
                 NewLevel(true);
@@ -589,7 +588,6 @@ namespace Physics.Platform {
             fs.Position = 0;
 
             if (!checkpt) {
-                this.levelData = null;
                 levelData = (LevelData)serializer.Deserialize(fs);
             } else {
 
