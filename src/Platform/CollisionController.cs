@@ -577,7 +577,7 @@ namespace Physics.Platform
 
                             // String texture width in world units. The joint is anchored at half
                             // of it on the string's last body and just off the avatar's centre.
-                            float dim = (float)(PlatformWorldController.stringTexture.Width / world.SX);
+                            float dim = PlatformWorldController.stringTexture.Width / world.SX;
                             Joint j = JointFactory.CreateRevoluteJoint(world.World, world.Avatar.Body, b.BalloonString.getLast(),
                                 new Vector2(0.02f, -0.01f), new Vector2(dim / 2, 0), false);
                             world.CurrentJoint = j;
@@ -652,7 +652,7 @@ namespace Physics.Platform
                                 world.CurrentBalloons[0].Upwards = 0.25f;
                             }
 
-                            float dim = (float)(PlatformWorldController.stringTexture.Width / world.SX);
+                            float dim = PlatformWorldController.stringTexture.Width / world.SX;
 
                             Joint j = JointFactory.CreateRevoluteJoint(world.World, world.Avatar.Body, b.BalloonString.getLast(),
                                 new Vector2(0.02f, -0.01f), new Vector2(dim / 2, 0), false);

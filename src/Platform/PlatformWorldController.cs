@@ -1626,7 +1626,7 @@ namespace Physics.Platform {
                 DecorationObject d = new DecorationObject(jumpDust, new Vector2(avatar.Position.X, avatar.Position.Y + 0.09f), 1.5f, 0.5f, DecType.JumpDust);
                 Vector2 scale;
                 if (currentBalloons.Count > 0) {
-                    float ratio = (float)currentBalloons[0].Cap / currentBalloons[0].MaxCap;
+                    float ratio = currentBalloons[0].Cap / currentBalloons[0].MaxCap;
                     ratio = ratio + 0.3f;
                     ratio = MathHelper.Clamp(ratio, 0.5f, 1f);
                     scale = d.Scale * ratio;
@@ -1815,7 +1815,7 @@ namespace Physics.Platform {
                         new Vector2(0, currentBalloons[0].Radius / 3), new Vector2(-stringWidth / 2, 0), false);
                     // Lift follows fullness. For example, Cap 75 of 100 gives -0.4 * 0.75 - 0.8 =
                     // -1.1.
-                    forceController.impy = impydiff * ((float)currentBalloons[0].Cap / (float)currentBalloons[0].MaxCap) + AvatarForceController.MIN_IMP;
+                    forceController.impy = impydiff * (currentBalloons[0].Cap / currentBalloons[0].MaxCap) + AvatarForceController.MIN_IMP;
                     List<BulletObject> bullets = avatar.CreateFire(bulletTexture, SX, HEAVY_DENSITY);
                     for (int i = 0; i < bullets.Count; i++) {
                         fadingBullets.Add(bullets[i]);
